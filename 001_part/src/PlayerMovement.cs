@@ -47,6 +47,8 @@ public class PlayerMovement : MonoBehaviour
         Debug.DrawLine(transform.position, transform.position + transform.forward * 2, Color.blue);
 
 
+        isGrounded = Physics.CheckSphere(groundCheck.position, groundCheckRadius, groundMask);
+
         TryControlCharacter();
 
         TryMining();

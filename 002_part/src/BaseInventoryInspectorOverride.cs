@@ -4,6 +4,7 @@ using UnityEngine;
 /// <summary>
 /// This will allow inventory items for scriptable objects to be set in the inspector
 /// </summary>
+[CustomEditor(typeof(BaseInventory))]
 public class BaseInventoryInspectorOverride : Editor
 {
     public override void OnInspectorGUI()

@@ -4,6 +4,7 @@ using UnityEngine;
 /// <summary>
 /// This will allow weapons and items for scriptable objects to be set in the inspector
 /// </summary>
+[CustomEditor(typeof(DEBUG_ForceWeaponEquipper))]
 public class DEBUG_ForceItemInspectorOverride : Editor
 {
     public override void OnInspectorGUI()

@@ -1,6 +1,7 @@
 using UnityEditor;
 using UnityEngine;
 
+[CustomEditor(typeof(Structure))]
 public class StructureInspectorOverride : Editor
 {
     public override void OnInspectorGUI()

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class InventoryItem
+{
+    public RawItemData rawItemData;
+    public int stackSize;
+}
