@@ -37,7 +37,7 @@ public class Scene
         player.groundCheck = playerObject.transform;
         player.groundMask = 1;
         // Serialized private fields, as Unity's scene loading sets them.
-        foreach (var (field, value) in new (string, object)[] { ("bodyController", body), ("cameraController", cameraMovement), ("chunkFinderRadius", 6f), ("jumpVelocity", 60f), ("timeTakenForJetMatch", 0.05f), ("timeTakenForAirResistance", 0.005f) })
+        foreach (var (field, value) in new (string, object)[] { ("bodyController", body), ("cameraController", cameraMovement), ("chunkFinderRadius", 8f), ("jetSpeed", 20f), ("timeTakenForJetMatch", 0.3f), ("timeTakenForAirResistance", 0.03f) })
             typeof(PlayerMovement).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(player, value);
 
         RawItemData ore = ScriptableObject.CreateInstance<RawItemData>();

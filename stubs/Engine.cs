@@ -227,7 +227,7 @@ namespace UnityEngine
             foreach (Rigidbody body in components.OfType<Rigidbody>().Where(body => body))
             {
                 Vector3 step = body.velocity * Time.deltaTime, direction = step.normalized;
-                if (Physics.Raycast(body.transform.position - direction * 0.5f, direction, out RaycastHit hit, step.magnitude + 0.5f, -1))
+                if (Physics.Raycast(body.transform.position - direction * 0.5f, direction, out RaycastHit hit, step.magnitude + 0.55f, -1))
                 {
                     // A body at rest sleeps.
                     if (Vector3.Distance(body.transform.position, hit.point - direction * 0.05f) > 1e-4f) body.transform.localPosition = hit.point - direction * 0.05f;

@@ -70,9 +70,16 @@ namespace UnityEngine
 
         static float Degrees(float radians) => (radians * Mathf.Rad2Deg % 360 + 360) % 360;
 
+        // Rotations this close count as equal.
+        public static float Angle(Quaternion a, Quaternion b)
+        {
+            float dot = Math.Min(1, Math.Abs(N.Quaternion.Dot(a.q, b.q)));
+            return dot > 1 - 1e-6f ? 0 : 2 * MathF.Acos(dot) * Mathf.Rad2Deg;
+        }
+
         public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
         {
-            float angle = 2 * MathF.Acos(Math.Min(1, Math.Abs(N.Quaternion.Dot(from.q, to.q)))) * Mathf.Rad2Deg;
+            float angle = Angle(from, to);
             return angle <= maxDegreesDelta ? to : new(N.Quaternion.Slerp(from.q, to.q, maxDegreesDelta / angle));
         }
     }

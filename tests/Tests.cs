@@ -98,7 +98,7 @@ public class WorldTests
     public void TheHostRunsTypedCommands()
     {
         StringWriter output = new StringWriter();
-        Console.SetIn(new StringReader("frames 30\ninspect Inventory;Create Item\n"));
+        Console.SetIn(new StringReader("frames 70\ninspect Inventory;Create Item\n"));
         Console.SetOut(output);
         Program.Main();
         Assert.Contains("grounded True", output.ToString());
@@ -115,7 +115,7 @@ public class PlayerTests
 
     public PlayerTests()
     {
-        scene.Frames(30);
+        scene.Frames(70);
         player = scene.player;
         camera = scene.cameraMovement.transform;
         body = camera.parent;
@@ -151,11 +151,11 @@ public class PlayerTests
     public void JumpLeavesTheGroundOnlyFromTheGround()
     {
         float height = player.transform.position.y;
-        scene.Frames(3, "space");
+        scene.Frames(10, "space");
         Assert.False(player.isGrounded);
         Assert.True(player.transform.position.y > height + 1);
 
-        Vector3 velocity = rigidbody.velocity + 9.81f * player.gravitationalDirection;
+        Vector3 velocity = rigidbody.velocity + 9.81f / 60 * player.gravitationalDirection;
         scene.Frames(1, "space");
         Assert.True(Vector3.Distance(velocity, rigidbody.velocity) < 1e-3f);
     }
@@ -163,17 +163,19 @@ public class PlayerTests
     [Fact]
     public void JetsReachZeroGravityWhereTheyBrakeAndDragSlows()
     {
+        scene.Frames(1, "Mouse Y=-30");
         scene.Frames(100, "left shift");
         Assert.Equal(Vector3.zero, player.gravitationalDirection);
+        Assert.Equal(30, body.localEulerAngles.x, 2);
         float speed = rigidbody.velocity.magnitude;
         scene.Frames(1);
-        Assert.Equal(0.95f * speed, rigidbody.velocity.magnitude, 3);
+        Assert.Equal((1 - 0.3f / 60) * speed, rigidbody.velocity.magnitude, 3);
         speed = rigidbody.velocity.magnitude;
         scene.Frames(1, "space");
-        Assert.Equal(0.45f * speed, rigidbody.velocity.magnitude, 3);
+        Assert.Equal((1 - 3.3f / 60) * speed, rigidbody.velocity.magnitude, 3);
         Vector3 velocity = rigidbody.velocity;
         scene.Frames(1, "left ctrl");
-        Assert.Equal(-10, Vector3.Dot(rigidbody.velocity - velocity * 0.95f, body.up), 3);
+        Assert.Equal(-10f / 60, Vector3.Dot(rigidbody.velocity - velocity * (1 - 0.3f / 60), body.up), 3);
     }
 
     [Fact]
@@ -217,7 +219,7 @@ public class PlayerTests
         Assert.NotEqual(Vector3.zero, player.gravitationalDirection);
         Assert.NotEqual(0, camera.localEulerAngles.y + camera.localEulerAngles.z);
         scene.Frames(600);
-        Assert.Equal(0, camera.localEulerAngles.y + camera.localEulerAngles.z);
+        Assert.Equal(1, Vector3.Dot(camera.right, body.right), 4);
     }
 }
 

@@ -134,16 +134,16 @@ public class PlayerMovement : MonoBehaviour
                 }
             }
 
-            if (trianglePointDistance != Mathf.Infinity)
+            RaycastHit trianglePointHit;
+
+            // A ray that misses the ground counts as no ground found.
+            if (trianglePointDistance != Mathf.Infinity && Physics.Raycast(transform.position, trianglePoint - transform.position, out trianglePointHit, chunkFinderRadius, groundMask))
             {
                 // Saved before transform.up changes so the body's facing can be restored.
                 // Afterward only its local yaw is kept.
                 Vector3 preservedForward = bodyController.forward;
 
                 Vector3 storedBodyRotation = bodyController.localEulerAngles;
-
-                RaycastHit trianglePointHit;
-                Physics.Raycast(transform.position, trianglePoint - transform.position, out trianglePointHit, chunkFinderRadius, groundMask);
 
                 // Turns at most gravitationalAdjustmentSpeed radians per second. For example, 10 ×
                 // 0.016 s gives 0.16 rad in one frame.
@@ -259,7 +259,7 @@ public class PlayerMovement : MonoBehaviour
 
         // Only one of gravity and the zero-g jets is nonzero here, because the branch above fills
         // just one of them.
-        GetComponent<Rigidbody>().velocity += gravitationalStrength * gravitationalDirection + jetCommand * jetSpeed + zeroGJetCommand * zeroGravJetVelocity;
+        GetComponent<Rigidbody>().velocity += (gravitationalStrength * gravitationalDirection + jetCommand * jetSpeed + zeroGJetCommand * zeroGravJetVelocity) * Time.deltaTime;
 
         // Walking moves the transform directly, not through the Rigidbody.
         transform.localPosition += forces * speed * Time.deltaTime;
@@ -385,11 +385,11 @@ public class PlayerMovement : MonoBehaviour
 
     /// <summary>
     /// Eases camera yaw and roll to zero, keeping pitch, at landingCameraAdjustmentSpeed degrees
-    /// per second. It stops only once both read exactly zero.
+    /// per second. It stops once the camera holds pitch only.
     /// </summary>
     private IEnumerator DrainCameraYZ()
     {
-        while (cameraController.transform.localEulerAngles.y != 0 || cameraController.transform.localEulerAngles.z != 0)
+        while (Quaternion.Angle(cameraController.transform.localRotation, Quaternion.Euler(cameraController.transform.localEulerAngles.x, 0, 0)) > 0)
         {
             cameraController.transform.localRotation = Quaternion.RotateTowards(cameraController.transform.localRotation, Quaternion.Euler(cameraController.transform.localEulerAngles.x, 0, 0), landingCameraAdjustmentSpeed * Time.deltaTime);
             yield return new WaitForEndOfFrame();
