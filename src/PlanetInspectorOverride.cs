@@ -11,12 +11,12 @@ public class PlanetInspectorOverride : Editor
     {
         base.OnInspectorGUI();
 
-        PlanetTerrainGenerator structure = target as PlanetTerrainGenerator;
+        PlanetTerrainGenerator planet = target as PlanetTerrainGenerator;
 
         if (GUILayout.Button("Generate Planet"))
         {
             // Runs generation on the inspected generator on each click, also outside play mode.
-            structure.GeneratePlanet();
+            planet.GeneratePlanet();
         }
     }
 }

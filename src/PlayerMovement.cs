@@ -81,7 +81,7 @@ public class PlayerMovement : MonoBehaviour
         MeshCollider nearbyCollider = new MeshCollider();
         float nearestVertexDistance = Mathf.Infinity;
 
-        int nearestVertexTriangle = -1;
+        int nearestVertexIndex = -1;
 
         foreach (Collider collider in Physics.OverlapSphere(transform.position, chunkFinderRadius, groundMask))
         {
@@ -98,7 +98,7 @@ public class PlayerMovement : MonoBehaviour
                 {
                     nearestVertexDistance = distToVertex;
                     // The index stored is a vertex index, matched against triangle entries below.
-                    nearestVertexTriangle = i;
+                    nearestVertexIndex = i;
                     nearbyCollider = castCollider;
                 }
             }
@@ -113,7 +113,7 @@ public class PlayerMovement : MonoBehaviour
             for (int i = 0; i < nearbyCollider.sharedMesh.triangles.Length; i += 3)
             {
                 // Only triangles that share the nearest vertex are tested.
-                if (nearbyCollider.sharedMesh.triangles[i] == nearestVertexTriangle || nearbyCollider.sharedMesh.triangles[i + 1] == nearestVertexTriangle || nearbyCollider.sharedMesh.triangles[i + 2] == nearestVertexTriangle)
+                if (nearbyCollider.sharedMesh.triangles[i] == nearestVertexIndex || nearbyCollider.sharedMesh.triangles[i + 1] == nearestVertexIndex || nearbyCollider.sharedMesh.triangles[i + 2] == nearestVertexIndex)
                 {
                     Vector3 tri_1 = nearbyCollider.sharedMesh.vertices[nearbyCollider.sharedMesh.triangles[i]] + nearbyCollider.transform.localPosition;
                     Vector3 tri_2 = nearbyCollider.sharedMesh.vertices[nearbyCollider.sharedMesh.triangles[i + 1]] + nearbyCollider.transform.localPosition;
@@ -327,8 +327,8 @@ public class PlayerMovement : MonoBehaviour
             {
                 for (int z = -1; z < 2; z++)
                 {
-                    Vector3Int cacheChunk = new Vector3Int(x, y, z);
-                    Chunk chunkToChange = miningChunk.CheckForNearbyChunk(cacheChunk);
+                    Vector3Int chunkOffset = new Vector3Int(x, y, z);
+                    Chunk chunkToChange = miningChunk.CheckForNearbyChunk(chunkOffset);
 
                     if (chunkToChange != null)
                     {
@@ -337,16 +337,16 @@ public class PlayerMovement : MonoBehaviour
                     else
                     {
                         // The zero offset is the mining chunk itself, so it is never created.
-                        if (cacheChunk != Vector3Int.zero)
+                        if (chunkOffset != Vector3Int.zero)
                         {
-                            Debug.Log("no chunk found in " + cacheChunk);
+                            Debug.Log("no chunk found in " + chunkOffset);
                             
 
                             // Casting to int truncates toward zero.
                             Vector3Int cachedMinerChunkPos = new Vector3Int((int)miningChunk.transform.localPosition.x, (int)miningChunk.transform.localPosition.y, (int)miningChunk.transform.localPosition.z);
                             // For example, with size 16, a chunk at (32,0,16) and offset (1,0,-1),
                             // this gives position (48,0,0) and grid index (3,0,0).
-                            WorldTerrainManager.worldInstance.CreateChunk(cacheChunk * WorldTerrainManager.worldInstance.ChunkSize_InBlocks + cachedMinerChunkPos, cachedMinerChunkPos / WorldTerrainManager.worldInstance.ChunkSize_InBlocks + cacheChunk);
+                            WorldTerrainManager.worldInstance.CreateChunk(chunkOffset * WorldTerrainManager.worldInstance.ChunkSize_InBlocks + cachedMinerChunkPos, cachedMinerChunkPos / WorldTerrainManager.worldInstance.ChunkSize_InBlocks + chunkOffset);
                         }
                     }
                 }
